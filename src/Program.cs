@@ -25,7 +25,7 @@ namespace ZennoFen {
                 CounterCreationDataCollection counterCreationDataCollection = new CounterCreationDataCollection();
                 CounterCreationData numMathCadCall = new CounterCreationData();
                 numMathCadCall.CounterType = PerformanceCounterType.NumberOfItems32;
-                numMathCadCall.CounterName = Program.MathCadCall;
+                numMathCadCall.CounterName = MathCadCall;
                 // Add the counter to the collection.
                 counterCreationDataCollection.Add(numMathCadCall);
                 // Create the category.
@@ -43,7 +43,7 @@ namespace ZennoFen {
 
         static void CreateCounters() {
             // The false argument opens the counter writable. RawValue and IncrementBy need that.
-            numMathCadCalls = new PerformanceCounter(counterCategory, Program.MathCadCall, false);
+            numMathCadCalls = new PerformanceCounter(counterCategory, MathCadCall, false);
             // Every run resets the counter to zero before publishing, so after a run it holds only
             // that run's value. With wrong arguments it is left at zero.
             numMathCadCalls.RawValue = 0;
