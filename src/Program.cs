@@ -31,7 +31,7 @@ namespace ZennoFen {
                 // Create the category.
                 Console.WriteLine("Criando categoria 'Evdetra.Soma'");
                 // SingleInstance means the counter has no instance name, which is why it is opened
-                // at line 45 without one.
+                // in CreateCounters without one.
                 PerformanceCounterCategory.Create(counterCategory, "Medidores do SOMA da EVDETRA",
                     PerformanceCounterCategoryType.SingleInstance, counterCreationDataCollection);
                 return true;
